@@ -324,7 +324,7 @@ internal partial class MainCanvas : Canvas
 			}
 			// The same rail can be gathered from several cells, so repeats are removed before
 			// returning.
-			int[] array2 = TUJLib.eraseRepeatN(lhs, 5);
+			int[] array2 = TUJLib.eraseRepeatN(lhs, 2);
 			array3 = array2;
 		}
 		return array3;

@@ -1187,8 +1187,8 @@ partial class MainCanvas : Canvas
         {
             if ((m_sbaKey[18] & 1) == 1)
             {
-                // Rotation compares the value from before the step, so it reaches 361 before it
-                // wraps to 0. Going down from 0 yields -361, so the range used is about -361..361.
+                // Rotation compares the value from before the step, so it reaches 360 before it
+                // wraps to 0. Going down from 0 wraps to 359, so the range used is 0..360.
                 m = m_swa[3];
                 m_swa[3] = (short)(m_swa[3] + 1);
                 if (m >= 360)
@@ -1204,7 +1204,7 @@ partial class MainCanvas : Canvas
                 m_swa[3] = (short)(m_swa[3] - 1);
                 if (n == 0)
                 {
-                    m_swa[3] = (short)(m_swa[3] - 360);
+                    m_swa[3] = (short)(m_swa[3] + 360);
                 }
                 repaint();
             }
