@@ -267,40 +267,44 @@ internal partial class MainCanvas : Canvas
         int b = m_iBlockSize;
         using (SolidBrush br = new SolidBrush(Color.Black))
         {
-            for (int y = Math.Max(getMYfromSY(0), 0); m_iState == STATE_MAP && y < Map.m_my && getCursorY(y) < getHeight(); y++)
-            {
-                for (int x = Math.Max(getMXfromSX(0), 0); x < Map.m_mx && getCursorX(x) < getWidth(); x++)
-                {
-                    int t = getMapTyp(y, x);
-                    br.Color = getColor(t == 0 ? 0x408040 : t == 3 ? 0xA08060 : t * 0x3F2A17 | 0x404040);
-                    g.FillRectangle(br, getCursorX(x), getHeight() - getCursorY(y) - b, b, b);
-                }
-            }
             if (m_iState == STATE_MAP)
             {
+                for (int y = Math.Max(getMYfromSY(0), 0); y < Map.m_my && getCursorY(y) < getHeight(); y++)
+                {
+                    for (int x = Math.Max(getMXfromSX(0), 0); x < Map.m_mx && getCursorX(x) < getWidth(); x++)
+                    {
+                        int t = getMapTyp(y, x);
+                        br.Color = getColor(t == 0 ? 0x408040 : t == 3 ? 0xA08060 : t * 0x3F2A17 | 0x404040);
+                        g.FillRectangle(br, getCursorX(x), getHeight() - getCursorY(y) - b, b, b);
+                    }
+                }
                 g.DrawRectangle(Pens.Red, getCursorX(m_swa[5]), getHeight() - getCursorY(m_swa[4]) - b, b - 1, b - 1);
             }
             for (int w = 1; w < TUWnd.m_iaY.Length; w++)
             {
-                if (TUWnd2.m_iaOn[w] == 0 && (w != m_iWndYesNo || m_bYesNo == 0))
+                if (TUWnd2.m_iaOn[w] != 0 || w == m_iWndYesNo && m_bYesNo != 0)
                 {
-                    continue;
+                    paintWnd(g, br, w);
                 }
-                int f = TUWnd2.m_iaFont[w];
-                br.Color = getColor(TUWnd2.m_iaF[w]);
-                g.FillRectangle(br, TUWnd.m_iaX[w], TUWnd.m_iaY[w], TUWnd2.getSizeV(w), TUWnd2.getSizeW(w));
-                using (Font font = new Font(FontFamily.GenericSansSerif, f, GraphicsUnit.Pixel))
-                {
-                    for (int i = 0; TUWnd.getText(w, i) >= 0; i++)
-                    {
-                        int t = TUWnd.getText(w, i);
-                        int y = TUWnd.m_iaY[w] + f / 6 + i * (f * 13 / 12);
-                        br.Color = getColor(TUW_Text.m_iaB[t]);
-                        g.FillRectangle(br, TUWnd.m_iaX[w], y, TUWnd2.getSizeV(w), f * 13 / 12);
-                        br.Color = getColor(TUW_Text.m_iaF[t]);
-                        g.DrawString(TUW_Text.m_sa[t], font, br, TUWnd.m_iaX[w], y);
-                    }
-                }
+            }
+        }
+    }
+
+    private static void paintWnd(Graphics g, SolidBrush br, int w)
+    {
+        int f = TUWnd2.m_iaFont[w];
+        br.Color = getColor(TUWnd2.m_iaF[w]);
+        g.FillRectangle(br, TUWnd.m_iaX[w], TUWnd.m_iaY[w], TUWnd2.getSizeV(w), TUWnd2.getSizeW(w));
+        using (Font font = new Font(FontFamily.GenericSansSerif, f, GraphicsUnit.Pixel))
+        {
+            for (int i = 0; TUWnd.getText(w, i) >= 0; i++)
+            {
+                int t = TUWnd.getText(w, i);
+                int y = TUWnd.m_iaY[w] + f / 6 + i * (f * 13 / 12);
+                br.Color = getColor(TUW_Text.m_iaB[t]);
+                g.FillRectangle(br, TUWnd.m_iaX[w], y, TUWnd2.getSizeV(w), f * 13 / 12);
+                br.Color = getColor(TUW_Text.m_iaF[t]);
+                g.DrawString(TUW_Text.m_sa[t], font, br, TUWnd.m_iaX[w], y);
             }
         }
     }

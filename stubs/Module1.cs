@@ -21,7 +21,7 @@ internal static unsafe class Module1
         return m_swaKeyState[nVirtKey & 255];
     }
 
-    /// <summary>Opens an existing file for reading; the handle is its place in s_files plus one.</summary>
+    /// <summary>Opens an existing file to read; the handle is its place in s_files plus one.</summary>
     public static void* CreateFileA(sbyte* lpFileName, uint dwDesiredAccess, uint dwShareMode,
         int lpSecurityAttributes, uint dwCreationDisposition, uint dwFlagsAndAttributes, int hTemplateFile)
     {
@@ -29,12 +29,9 @@ internal static unsafe class Module1
         {
             s_files.Add(new FileStream(new string(lpFileName), FileMode.Open, FileAccess.Read, (FileShare)dwShareMode));
         }
-        catch (IOException)
+        catch (System.Exception)
         {
-            return INVALID_HANDLE_VALUE;
-        }
-        catch (System.UnauthorizedAccessException)
-        {
+            // Windows answers any file that cannot be opened with an invalid handle.
             return INVALID_HANDLE_VALUE;
         }
         return (void*)s_files.Count;
