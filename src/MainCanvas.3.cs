@@ -293,8 +293,9 @@ internal partial class MainCanvas : Canvas
     private static void paintWnd(Graphics g, SolidBrush br, int w)
     {
         int f = TUWnd2.m_iaFont[w];
+        int v = TUWnd2.getSizeV(w);
         br.Color = getColor(TUWnd2.m_iaF[w]);
-        g.FillRectangle(br, TUWnd.m_iaX[w], TUWnd.m_iaY[w], TUWnd2.getSizeV(w), TUWnd2.getSizeW(w));
+        g.FillRectangle(br, TUWnd.m_iaX[w], TUWnd.m_iaY[w], v, TUWnd2.getSizeW(w));
         using (Font font = new Font(FontFamily.GenericSansSerif, f, GraphicsUnit.Pixel))
         {
             for (int i = 0; TUWnd.getText(w, i) >= 0; i++)
@@ -302,7 +303,7 @@ internal partial class MainCanvas : Canvas
                 int t = TUWnd.getText(w, i);
                 int y = TUWnd.m_iaY[w] + f / 6 + i * (f * 13 / 12);
                 br.Color = getColor(TUW_Text.m_iaB[t]);
-                g.FillRectangle(br, TUWnd.m_iaX[w], y, TUWnd2.getSizeV(w), f * 13 / 12);
+                g.FillRectangle(br, TUWnd.m_iaX[w], y, v, f * 13 / 12);
                 br.Color = getColor(TUW_Text.m_iaF[t]);
                 g.DrawString(TUW_Text.m_sa[t], font, br, TUWnd.m_iaX[w], y);
             }
