@@ -28,7 +28,7 @@ internal partial class MainCanvas : Canvas
 			m_sqwCost = -1L;
 			return;
 		}
-		aRYX2 = FoBuild.getAll_RYX(m_iFY, m_iFX);
+		aRYX2 = FoBuild.getAll_RYX(m_iFY, m_iFX) ?? new int[0];
 		for (int num = 0; num < aRYX.Length; num++)
 		{
 			for (int k = 0; k < aRYX2.Length; k++)
@@ -246,7 +246,7 @@ internal partial class MainCanvas : Canvas
 		aStartEnd2 = Rail.getAll_StartEnd(m_iFY, m_iFX);
 		aStartEnd = Rail.getAll_StartEnd(m_sdwa[13], m_sdwa[14]);
 		rhs = new int[0];
-		if (aStartEnd != null)
+		if (aStartEnd != null && aStartEnd2 != null)
 		{
 			for (int k = 0; k < aStartEnd2.Length; k++)
 			{

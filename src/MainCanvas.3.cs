@@ -514,7 +514,7 @@ internal partial class MainCanvas : Canvas
     {
         List<string> rows = new List<string>();
         int a = (TUWnd2.m_iaVW[m_iWndTrainList] & 0xFFF) / 13;
-        for (int n = Math.Max(m_iTrainS, 0); n < m_iTrainS + a && n < Train.m_max; n++)
+        for (int n = m_iTrainS; n < m_iTrainS + a && n < Train.m_max; n++)
         {
             rows.Add("Train " + (n + 1) + "  value " + Train.getValue(n, getYM()));
         }

@@ -1305,11 +1305,11 @@ partial class MainCanvas : Canvas
 
         if ((m_sbaKey[3] & 1) == 1)
         {
-            // Page down stops at b - a, so a full page stays visible. This can go negative when
-            // there are fewer trains than rows.
+            // Page down stops at b - a, so a full page stays visible, and at 0 when there are
+            // fewer trains than rows.
             if (b - a < m_iTrainS + a)
             {
-                u = b - a;
+                u = System.Math.Max(b - a, 0);
             }
             else
             {

@@ -79,6 +79,10 @@ public class RailTests
         c.m_sdwa[13] = 600;
         c.renewCostRForm();
         Assert.Equal(-1, c.m_sqwCost);
+        c.m_iFY = 600;
+        c.m_sdwa[13] = 150;
+        c.renewCostRForm();
+        Assert.Equal(-1, c.m_sqwCost);
     }
 
     [Fact]
@@ -91,6 +95,9 @@ public class RailTests
         c.m_iFX = 750;
         Assert.Equal(new[] { 1 }, c.getAllRail_FR());
         c.m_sdwa[13] = 600;
+        Assert.Empty(c.getAllRail_FR());
+        c.m_iFY = 600;
+        c.m_sdwa[13] = 150;
         Assert.Empty(c.getAllRail_FR());
     }
 

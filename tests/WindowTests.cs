@@ -57,6 +57,10 @@ public class WindowTests
         }
         Assert.Equal(new[] { 0 }, highlighted(w));
         Assert.Equal(2, c.m_iTrainS);
+        Play.trains(new int[2], new int[2]);
+        Play.press(c, 2);
+        Play.press(c, 3);
+        Assert.Equal(0, c.m_iTrainS);
     }
 
     [Fact]
