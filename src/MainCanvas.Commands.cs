@@ -1,20 +1,12 @@
 internal partial class MainCanvas : Canvas
 {
-#pragma warning disable IDE1006 // Naming Styles
 	public static int[] m_iaKA = new int[20];
-#pragma warning restore IDE1006 // Naming Styles
 	public static readonly J_String m_sIME = new J_String();
-#pragma warning disable IDE1006 // Naming Styles
 	public static sbyte[] m_sbaKey = new sbyte[20];
-#pragma warning restore IDE1006 // Naming Styles
-#pragma warning disable IDE1006 // Naming Styles
 	public static short[] m_swaKey = new short[20];
-#pragma warning restore IDE1006 // Naming Styles
 
 	public void renewCostRForm()
 	{
-		int[] aRYX = null;
-		int[] aRYX2 = null;
 		// A route needs two distinct points. The cost is then fixed at 1000 for the first rail
 		// shared by both endpoints. A cost of -1 marks the route as not buildable.
 		if (m_sdwa[13] == m_iFY && m_sdwa[14] == m_iFX)
@@ -22,13 +14,13 @@ internal partial class MainCanvas : Canvas
 			m_sqwCost = -1L;
 			return;
 		}
-		aRYX = FoBuild.getAll_RYX(m_sdwa[13], m_sdwa[14]);
+		int[] aRYX = FoBuild.getAll_RYX(m_sdwa[13], m_sdwa[14]);
 		if (aRYX == null)
 		{
 			m_sqwCost = -1L;
 			return;
 		}
-		aRYX2 = FoBuild.getAll_RYX(m_iFY, m_iFX) ?? new int[0];
+		int[] aRYX2 = FoBuild.getAll_RYX(m_iFY, m_iFX) ?? new int[0];
 		for (int num = 0; num < aRYX.Length; num++)
 		{
 			for (int k = 0; k < aRYX2.Length; k++)
@@ -132,9 +124,9 @@ internal partial class MainCanvas : Canvas
 		m_sba[5] = 3;
 		clearGroundID();
 		// Centres the 3D camera on the cursor cell, scaling by m_swa[6] and by 1000 per cell.
-		m_la[17] = (long)m_swa[4] * 100L * (long)m_swa[6] * 10L;
+		m_la[17] = (long)m_swa[4] * 100L * m_swa[6] * 10L;
 		m_la[15] = m_la[17];
-		m_la[18] = (long)m_swa[5] * 100L * (long)m_swa[6] * 10L;
+		m_la[18] = (long)m_swa[5] * 100L * m_swa[6] * 10L;
 		m_la[16] = m_la[18];
 		Module1.wglMakeCurrent(m_gl.m_hDC, Module1.g_hRC);
 	}
@@ -198,26 +190,26 @@ internal partial class MainCanvas : Canvas
 		}
 		else
 		{
-			if (m_bTrainLock != 0 && (int)m_sba[5] == 4)
+			if (m_bTrainLock != 0 && m_sba[5] == 4)
 			{
 				startTrainView();
 				repaint();
 				return;
 			}
-			if (m_bTravelerLock != 0 && (int)m_sba[5] == 4)
+			if (m_bTravelerLock != 0 && m_sba[5] == 4)
 			{
 				startTravelerView();
 				repaint();
 				return;
 			}
-			if (m_bCarLock != 0 && (int)m_sba[5] == 4)
+			if (m_bCarLock != 0 && m_sba[5] == 4)
 			{
 				startCarView();
 				repaint();
 				return;
 			}
 		}
-		switch ((int)m_sba[5])
+		switch (m_sba[5])
 		{
 			case 0:
 				to2D();
@@ -240,12 +232,9 @@ internal partial class MainCanvas : Canvas
 
 	public int[] getAllRail_FR()
 	{
-		int[] aStartEnd = null;
-		int[] aStartEnd2 = null;
-		int[] rhs = null;
-		aStartEnd2 = Rail.getAll_StartEnd(m_iFY, m_iFX);
-		aStartEnd = Rail.getAll_StartEnd(m_sdwa[13], m_sdwa[14]);
-		rhs = new int[0];
+		int[] aStartEnd2 = Rail.getAll_StartEnd(m_iFY, m_iFX);
+		int[] aStartEnd = Rail.getAll_StartEnd(m_sdwa[13], m_sdwa[14]);
+		int[] rhs = new int[0];
 		if (aStartEnd != null && aStartEnd2 != null)
 		{
 			for (int k = 0; k < aStartEnd2.Length; k++)
@@ -265,9 +254,8 @@ internal partial class MainCanvas : Canvas
 
 	public int[] getRailListM(int y, int x, byte be)
 	{
-		int[] allM = null;
+		int[] allM = Rail.getAllM(y, x, be);
 		int num = 0;
-		allM = Rail.getAllM(y, x, be);
 		if (allM != null)
 		{
 			num = allM.Length;
@@ -285,8 +273,7 @@ internal partial class MainCanvas : Canvas
 
 	public int[] getRailListM(byte be)
 	{
-		int[] railListM = getRailListM(m_swa[4], m_swa[5], be);
-		return railListM;
+		return getRailListM(m_swa[4], m_swa[5], be);
 	}
 
 	public int[] getRailListM(byte be, byte re)
@@ -295,12 +282,10 @@ internal partial class MainCanvas : Canvas
 		int[] array3;
 		if (re == 0)
 		{
-			int[] railListM = getRailListM(be);
-			array3 = railListM;
+			array3 = getRailListM(be);
 		}
 		else
 		{
-			lhs = null;
 			// Walks every cell of the rectangle from (m_iFY, m_iFX) to the cursor cell, inclusive
 			// at both ends. Stepping by the sign of the difference works in either direction. The
 			// exit checks come after the visit, so a single-cell rectangle is still visited once.
@@ -324,17 +309,15 @@ internal partial class MainCanvas : Canvas
 			}
 			// The same rail can be gathered from several cells, so repeats are removed before
 			// returning.
-			int[] array2 = TUJLib.eraseRepeatN(lhs, 2);
-			array3 = array2;
+			array3 = TUJLib.eraseRepeatN(lhs, 2);
 		}
 		return array3;
 	}
 
 	public void setArrowPoint()
 	{
-		int[] array = null;
 		int num = 0;
-		array = Rail.searchRailEnd((int)Bunki.m_z[m_iIdx], m_sdwa[13], m_sdwa[14]);
+		int[] array = Rail.searchRailEnd(Bunki.m_z[m_iIdx], m_sdwa[13], m_sdwa[14]);
 		if (Rail.getConnect(array[1], 1) >= 0)
 		{
 			num = 1;
@@ -436,8 +419,7 @@ internal partial class MainCanvas : Canvas
 			}
 		}
 		while ((1 << v & d) == 0);
-		int result = v;
-		return result;
+		return v;
 	}
 
 	public void startScenario(int st)
@@ -504,12 +486,11 @@ internal partial class MainCanvas : Canvas
 	/// </summary>
 	public unsafe int[] CSVtoArray(sbyte* s)
 	{
-		int[] lhs = null;
 		if (*s == 0)
 		{
 			return null;
 		}
-		lhs = new int[0];
+		int[] lhs = new int[0];
 		while (*s != 0)
 		{
 			lhs = TUJLib.arrayadd(lhs, Module1.atoi(s));
@@ -520,7 +501,7 @@ internal partial class MainCanvas : Canvas
 			}
 			// Step past the comma to the next field. A trailing comma leaves an empty remainder,
 			// which ends the loop without adding a value.
-			s = (sbyte*)((long)num + 1);
+			s = num + 1;
 		}
 		return lhs;
 	}

@@ -93,7 +93,6 @@ partial class MainCanvas : Canvas
     {
         int a;
         int b;
-        int c;
         int d;
         int f;
         int g;
@@ -131,7 +130,7 @@ partial class MainCanvas : Canvas
                     m_swa[4]--;
                     // The top margin grows with the low two bits of m_sba[4], two font heights per
                     // step; for example, a value of 2 reserves four font heights plus one.
-                    i = (int)(m_sba[4]) & 3;
+                    i = m_sba[4] & 3;
                     i *= getFontSize() * 2;
                     if (getCursorY(m_swa[4]) < i + getFontSize())
                     {
@@ -345,8 +344,8 @@ partial class MainCanvas : Canvas
                 m_sdwa[13] = m_sdwa[15];
                 m_sdwa[14] = m_sdwa[16];
 
-                m_swa[4] = (short)(int)(m_la[15] / m_swa[6] / 1000);
-                m_swa[5] = (short)(int)(m_la[16] / m_swa[6] / 1000);
+                m_swa[4] = (short)(m_la[15] / m_swa[6] / 1000);
+                m_swa[5] = (short)(m_la[16] / m_swa[6] / 1000);
 
                 repaint();
             }
@@ -497,10 +496,8 @@ partial class MainCanvas : Canvas
     {
         int a;
         int b;
-        int c;
         int d;
         int f;
-        int g;
         int h;
         int i;
         int l;
@@ -514,7 +511,6 @@ partial class MainCanvas : Canvas
         long v;
         long w;
         long x;
-        long y;
         if (m_sba[5] < 3)
         {
             m = 0;
@@ -544,7 +540,7 @@ partial class MainCanvas : Canvas
                 {
                     m_sdwa[13] -= m_swa[7];
                     m = -m_swa[7];
-                    h = (int)(m_sba[4]) & 3;
+                    h = m_sba[4] & 3;
                     // Like the cell version, but with a line height of 13/12 font sizes: fontSize
                     // 24 and level 1 give 24*2*13/12 = 52.
                     h *= getFontSize() * 2 * 13;
@@ -744,8 +740,8 @@ partial class MainCanvas : Canvas
                 m_sdwa[15] = (int)(m_la[15] / 1000.0);
                 m_sdwa[16] = (int)(m_la[16] / 1000.0);
 
-                m_swa[4] = (short)(int)(m_la[15] / m_swa[6] / 1000);
-                m_swa[5] = (short)(int)(m_la[16] / m_swa[6] / 1000);
+                m_swa[4] = (short)(m_la[15] / m_swa[6] / 1000);
+                m_swa[5] = (short)(m_la[16] / m_swa[6] / 1000);
 
                 // Rail coordinates are m_la / 10 / m_swa[6], rounded to the nearest 100; for
                 // example, 1234567 with m_swa[6] = 100 gives 1234, which becomes 1200.
@@ -823,8 +819,8 @@ partial class MainCanvas : Canvas
 
                 m_la[16] = t;
 
-                m_swa[4] = (short)(int)(m_la[15] / m_swa[6] / 1000);
-                m_swa[5] = (short)(int)(m_la[16] / m_swa[6] / 1000);
+                m_swa[4] = (short)(m_la[15] / m_swa[6] / 1000);
+                m_swa[5] = (short)(m_la[16] / m_swa[6] / 1000);
 
                 m_sdwa[13] = (int)((m_la[15] / 10 / m_swa[6] + 50) / 100 * 100);
                 m_sdwa[14] = (int)((m_la[16] / 10 / m_swa[6] + 50) / 100 * 100);
@@ -876,7 +872,7 @@ partial class MainCanvas : Canvas
 
         // Refreshes the cursor height after every movement path, so the cursor point always sits
         // on the terrain.
-        m_sdwa[12] = (int)(Map.getZ_RYX(m_sdwa[13], m_sdwa[14]));
+        m_sdwa[12] = Map.getZ_RYX(m_sdwa[13], m_sdwa[14]);
 
         if (m_bRailTyp != 0)
         {
@@ -1083,8 +1079,8 @@ partial class MainCanvas : Canvas
             // a and p are powers of two from m_sba[17] and m_sba[3] (pow_2(k-1)), and they scale
             // the steering limits and the time step. Steering is bounded to ±a*2000 and recentres
             // by up to ms per frame when left and right are released.
-            int a = pow_2((int)(m_sba[17]) - 1);
-            p = pow_2((int)(m_sba[3]) - 1);
+            int a = pow_2(m_sba[17] - 1);
+            p = pow_2(m_sba[3] - 1);
             ms *= p;
 
             if ((m_sbaKey[0] & 1) == 1)
@@ -1146,8 +1142,7 @@ partial class MainCanvas : Canvas
                     l = abs(m_iDriveHandle);
                 }
 
-                m = l;
-                m_iDriveHandle -= m * getSign(m_iDriveHandle);
+                m_iDriveHandle -= l * getSign(m_iDriveHandle);
             }
 
             // Holding full lock slowly bleeds speed, but not below a*100.
@@ -1233,12 +1228,7 @@ partial class MainCanvas : Canvas
     {
         int a;
         int b;
-        int c;
-        int d;
-        int f;
         int g;
-        int h;
-        int i;
         int l;
 
         int obtenerEventos;

@@ -5,7 +5,6 @@ using System.Windows.Forms;
 
 internal partial class MainCanvas : Canvas
 {
-#pragma warning disable IDE1006 // Naming Styles
     public short[] m_swa = new short[20];
     public int[] m_sdwa = new int[20];
     public long[] m_la = new long[20];
@@ -98,7 +97,6 @@ internal partial class MainCanvas : Canvas
     public int m_iWndDiaTime;
     public int m_iWndPrm;
     public int m_iWndCost;
-#pragma warning restore IDE1006 // Naming Styles
 
     /// <summary>m_iState of the map, which startScenario sets; the title comes before it.</summary>
     private const int STATE_MAP = 13;
