@@ -21,15 +21,15 @@ internal partial class MainCanvas : Canvas
 			return;
 		}
 		int[] aRYX2 = FoBuild.getAll_RYX(m_iFY, m_iFX) ?? new int[0];
-		for (int num = 0; num < aRYX.Length; num++)
+		for (int i = 0; i < aRYX.Length; i++)
 		{
 			for (int k = 0; k < aRYX2.Length; k++)
 			{
-				if (aRYX[num] == aRYX2[k])
+				if (aRYX[i] == aRYX2[k])
 				{
-					m_iCmdPrm = aRYX[num];
+					m_iCmdPrm = aRYX[i];
 					m_sqwCost = 1000L;
-					m_iNZ = FoBuild.getZ(aRYX[num], m_sdwa[13], m_sdwa[14]);
+					m_iNZ = FoBuild.getZ(aRYX[i], m_sdwa[13], m_sdwa[14]);
 					return;
 				}
 			}
@@ -234,41 +234,41 @@ internal partial class MainCanvas : Canvas
 	{
 		int[] aStartEnd2 = Rail.getAll_StartEnd(m_iFY, m_iFX);
 		int[] aStartEnd = Rail.getAll_StartEnd(m_sdwa[13], m_sdwa[14]);
-		int[] rhs = new int[0];
+		int[] aRail = new int[0];
 		if (aStartEnd != null && aStartEnd2 != null)
 		{
 			for (int k = 0; k < aStartEnd2.Length; k++)
 			{
-				int num = aStartEnd2[k];
+				int r = aStartEnd2[k];
 				for (int l = 0; l < aStartEnd.Length; l++)
 				{
-					if (num == aStartEnd[l])
+					if (r == aStartEnd[l])
 					{
-						rhs = TUJLib.arrayadd(rhs, num);
+						aRail = TUJLib.arrayadd(aRail, r);
 					}
 				}
 			}
 		}
-		return rhs;
+		return aRail;
 	}
 
 	public int[] getRailListM(int y, int x, byte be)
 	{
 		int[] allM = Rail.getAllM(y, x, be);
-		int num = 0;
+		int n = 0;
 		if (allM != null)
 		{
-			num = allM.Length;
+			n = allM.Length;
 		}
-		int[] lhs = new int[0];
-		for (int j = 0; j < num; j++)
+		int[] aRail = new int[0];
+		for (int j = 0; j < n; j++)
 		{
 			// Each rail is stored together with its cross value at this cell, so the result is a
 			// list of pairs.
-			lhs = TUJLib.arrayadd(lhs, allM[j]);
-			lhs = TUJLib.arrayadd(lhs, Rail.getCrossM(allM[j], y, x));
+			aRail = TUJLib.arrayadd(aRail, allM[j]);
+			aRail = TUJLib.arrayadd(aRail, Rail.getCrossM(allM[j], y, x));
 		}
-		return lhs;
+		return aRail;
 	}
 
 	public int[] getRailListM(byte be)
@@ -278,55 +278,55 @@ internal partial class MainCanvas : Canvas
 
 	public int[] getRailListM(byte be, byte re)
 	{
-		int[] lhs = null;
-		int[] array3;
+		int[] aRail = null;
+		int[] result;
 		if (re == 0)
 		{
-			array3 = getRailListM(be);
+			result = getRailListM(be);
 		}
 		else
 		{
 			// Walks every cell of the rectangle from (m_iFY, m_iFX) to the cursor cell, inclusive
 			// at both ends. Stepping by the sign of the difference works in either direction. The
 			// exit checks come after the visit, so a single-cell rectangle is still visited once.
-			for (int num3 = m_iFY; true; num3 += getSign(m_swa[4] - m_iFY))
+			for (int y = m_iFY; true; y += getSign(m_swa[4] - m_iFY))
 			{
-				int num4 = m_iFX;
+				int x = m_iFX;
 				while (true)
 				{
-					lhs = TUJLib.arrayadd(lhs, getRailListM(num3, num4, be));
-					if (num4 != m_swa[5])
+					aRail = TUJLib.arrayadd(aRail, getRailListM(y, x, be));
+					if (x != m_swa[5])
 					{
-						num4 += getSign(m_swa[5] - m_iFX);
+						x += getSign(m_swa[5] - m_iFX);
 						continue;
 					}
 					break;
 				}
-				if (num3 == m_swa[4])
+				if (y == m_swa[4])
 				{
 					break;
 				}
 			}
 			// The same rail can be gathered from several cells, so repeats are removed before
 			// returning.
-			array3 = TUJLib.eraseRepeatN(lhs, 2);
+			result = TUJLib.eraseRepeatN(aRail, 2);
 		}
-		return array3;
+		return result;
 	}
 
 	public void setArrowPoint()
 	{
-		int num = 0;
-		int[] array = Rail.searchRailEnd(Bunki.m_z[m_iIdx], m_sdwa[13], m_sdwa[14]);
-		if (Rail.getConnect(array[1], 1) >= 0)
+		int i = 0;
+		int[] aEnd = Rail.searchRailEnd(Bunki.m_z[m_iIdx], m_sdwa[13], m_sdwa[14]);
+		if (Rail.getConnect(aEnd[1], 1) >= 0)
 		{
-			num = 1;
+			i = 1;
 		}
-		else if (Rail.getConnect(array[2], 1) >= 0)
+		else if (Rail.getConnect(aEnd[2], 1) >= 0)
 		{
-			num = 2;
+			i = 2;
 		}
-		int connect = Rail.getConnect(array[num], TUWnd2.m_ia2Pos[m_iWndPointDia]);
+		int connect = Rail.getConnect(aEnd[i], TUWnd2.m_ia2Pos[m_iWndPointDia]);
 		m_iArrowY = Rail.getVectorY(connect);
 		m_iArrowX = Rail.getVectorX(connect);
 		m_iArrowR = -1;
@@ -335,20 +335,20 @@ internal partial class MainCanvas : Canvas
 	public void execChoiceWnd(int n)
 	{
 		// m_iaChoiceWnd stores pairs of a 1-based kind followed by the target index.
-		int num = m_iaChoiceWnd[n * 2 + 1];
-		int num2 = m_iaChoiceWnd[n * 2];
-		num2--;
-		switch (num2)
+		int idx = m_iaChoiceWnd[n * 2 + 1];
+		int kind = m_iaChoiceWnd[n * 2];
+		kind--;
+		switch (kind)
 		{
 			case 0:
-				m_iTrainIdx = num;
+				m_iTrainIdx = idx;
 				m_bTrainCmd = 1;
 				m_bCursorR = 0;
 				putTrainPrm();
 				m_sba[2] = (sbyte)(m_sba[2] | 2);
 				break;
 			case 1:
-				m_iIdx = num;
+				m_iIdx = idx;
 				renewDiaPos();
 				m_bFormCmd = 1;
 				m_iDiaPF = -1;
@@ -358,14 +358,14 @@ internal partial class MainCanvas : Canvas
 				m_sba[2] = (sbyte)(m_sba[2] | 2);
 				break;
 			case 2:
-				m_iIdx = num;
+				m_iIdx = idx;
 				m_bStation = 1;
 				m_iWndStation_p = m_iWndStationWait;
 				TUWnd2.startCmd(m_iWndStationCmd);
 				m_sba[2] = (sbyte)(m_sba[2] | 2);
 				break;
 			case 3:
-				m_iIdx = num;
+				m_iIdx = idx;
 				renewDiaPos();
 				m_bBunkiCmd = 1;
 				m_iDiaPF = -1;
@@ -373,14 +373,14 @@ internal partial class MainCanvas : Canvas
 				m_sba[2] = (sbyte)(m_sba[2] | 2);
 				break;
 			case 4:
-				m_iIdx = num;
+				m_iIdx = idx;
 				m_bTravelerCmd = 1;
 				m_bCursorR = 0;
 				putTravelerPrm();
 				m_sba[2] = (sbyte)(m_sba[2] | 2);
 				break;
 			case 5:
-				m_iIdx = num;
+				m_iIdx = idx;
 				m_bCarCmd = 1;
 				m_bCursorR = 0;
 				putCarPrm();
@@ -449,11 +449,11 @@ internal partial class MainCanvas : Canvas
 		m_sXML.op_Assign(sXML);
 	}
 
-	public unsafe uint m_GetFileSize(sbyte* fn)
+	public unsafe uint getFileSize(sbyte* fn)
 	{
-		void* num = Module1.CreateFileA(fn, 2147483648u, 0u, 0, 3u, 128u, 0);
-		uint result = Module1.GetFileSize(num, null);
-		Module1.CloseHandle(num);
+		void* h = Module1.CreateFileA(fn, 2147483648u, 0u, 0, 3u, 128u, 0);
+		uint result = Module1.GetFileSize(h, null);
+		Module1.CloseHandle(h);
 		return result;
 	}
 
@@ -490,19 +490,19 @@ internal partial class MainCanvas : Canvas
 		{
 			return null;
 		}
-		int[] lhs = new int[0];
+		int[] aValue = new int[0];
 		while (*s != 0)
 		{
-			lhs = TUJLib.arrayadd(lhs, Module1.atoi(s));
-			sbyte* num = Module1.strchr(s, 44);
-			if (num == null)
+			aValue = TUJLib.arrayadd(aValue, Module1.atoi(s));
+			sbyte* comma = Module1.strchr(s, ',');
+			if (comma == null)
 			{
 				break;
 			}
 			// Step past the comma to the next field. A trailing comma leaves an empty remainder,
 			// which ends the loop without adding a value.
-			s = num + 1;
+			s = comma + 1;
 		}
-		return lhs;
+		return aValue;
 	}
 }

@@ -592,51 +592,50 @@ partial class MainCanvas : Canvas
                 {
                     m_bMouseMove = 0;
 
-                    int z, am, an, @as, bc;
-                    n = getRYfromSY(getHeight() - m_iMouseY - 1);
-                    bc = getRXfromSX(m_iMouseX);
+                    int ry = getRYfromSY(getHeight() - m_iMouseY - 1);
+                    int rx = getRXfromSX(m_iMouseX);
 
                     // Rounds the mouse position to the nearest multiple of m_swa[7]; with a step
                     // of 100, 149 becomes 100 and 150 becomes 200.
-                    m_sdwa[13] = (n + m_swa[7] / 2) / m_swa[7] * m_swa[7];
-                    m_sdwa[14] = (bc + m_swa[7] / 2) / m_swa[7] * m_swa[7];
+                    m_sdwa[13] = (ry + m_swa[7] / 2) / m_swa[7] * m_swa[7];
+                    m_sdwa[14] = (rx + m_swa[7] / 2) / m_swa[7] * m_swa[7];
 
                     if (m_sdwa[13] > 0)
                     {
-                        @as = m_sdwa[13];
+                        ry = m_sdwa[13];
                     }
                     else
                     {
-                        @as = 0;
+                        ry = 0;
                     }
-                    m_sdwa[13] = @as;
+                    m_sdwa[13] = ry;
                     if (m_sdwa[14] > 0)
                     {
-                        an = m_sdwa[14];
+                        rx = m_sdwa[14];
                     }
                     else
                     {
-                        an = 0;
+                        rx = 0;
                     }
-                    m_sdwa[14] = an;
+                    m_sdwa[14] = rx;
                     if (m_sdwa[13] < Map.getRYMax())
                     {
-                        am = m_sdwa[13];
+                        ry = m_sdwa[13];
                     }
                     else
                     {
-                        am = Map.getRYMax();
+                        ry = Map.getRYMax();
                     }
-                    m_sdwa[13] = am;
+                    m_sdwa[13] = ry;
                     if (m_sdwa[14] < Map.getRXMax())
                     {
-                        z = m_sdwa[14];
+                        rx = m_sdwa[14];
                     }
                     else
                     {
-                        z = Map.getRXMax();
+                        rx = Map.getRXMax();
                     }
-                    m_sdwa[14] = z;
+                    m_sdwa[14] = rx;
                 }
 
                 repaint();
@@ -1231,7 +1230,7 @@ partial class MainCanvas : Canvas
         int g;
         int l;
 
-        int obtenerEventos;
+        int result;
 
         b = Train.m_max;
         a = (TUWnd2.m_iaVW[m_iWndTrainList]) & 0xFFF;
@@ -1313,11 +1312,11 @@ partial class MainCanvas : Canvas
 
         if (m_sbaKey[4] == 1 || isMouseClickL() != 0)
         {
-            obtenerEventos = 1;
+            result = 1;
         }
         else if (m_sbaKey[5] == 1 || m_iMouseR == 1)
         {
-            obtenerEventos = -1;
+            result = -1;
         }
         else
         {
@@ -1364,8 +1363,8 @@ partial class MainCanvas : Canvas
                 repaint();
             }
 
-            obtenerEventos = 0;
+            result = 0;
         }
-        return obtenerEventos;
+        return result;
     }
 }

@@ -17,12 +17,12 @@ public unsafe class FileTests
         File.WriteAllBytes(fn, new byte[5]);
         fixed (byte* p = cstr(fn))
         {
-            Assert.Equal(5u, c.m_GetFileSize((sbyte*)p));
+            Assert.Equal(5u, c.getFileSize((sbyte*)p));
         }
         File.Delete(fn);
         fixed (byte* p = cstr(fn))
         {
-            Assert.Equal(0xFFFFFFFFu, c.m_GetFileSize((sbyte*)p));
+            Assert.Equal(0xFFFFFFFFu, c.getFileSize((sbyte*)p));
         }
     }
 
