@@ -425,7 +425,7 @@ internal partial class MainCanvas : Canvas
 	public void startScenario(int st)
 	{
 		m_sba[6] = (sbyte)st;
-		m_iState = 13;
+		m_iState = STATE_MAP;
 		TUWnd2.endCmd(m_iWndTitleHajime);
 		setMapSize(256, 256);
 		repaint();
