@@ -1,9 +1,10 @@
-// Stand-in for the Windows, C runtime and OpenGL imports that MainCanvas calls: the key state
-// comes from the Windows Forms key events, files are real files opened through .NET, the C-string
-// functions parse as the C runtime does, and wglMakeCurrent is a plain OpenGL stand-in (the
-// renderer itself is not rebuilt).
+// The Windows, C runtime and OpenGL imports that MainCanvas calls. atoi and strchr are the C
+// runtime's own (msvcrt, which Mono maps to libc). The rest are stand-ins: the key state comes from
+// the Windows Forms key events, files are real files opened through .NET, and wglMakeCurrent is a
+// plain OpenGL stand-in (the renderer itself is not rebuilt).
 using System.Collections.Generic;
 using System.IO;
+using System.Runtime.InteropServices;
 
 internal static unsafe class Module1
 {
@@ -69,45 +70,11 @@ internal static unsafe class Module1
         return i >= 0 && i < s_files.Count ? s_files[(int)i] : null;
     }
 
-    /// <summary>Leading blanks, an optional sign, then digits up to the first other character.</summary>
-    public static int atoi(sbyte* s)
-    {
-        while (*s == ' ' || *s >= '\t' && *s <= '\r')
-        {
-            s++;
-        }
-        int sign = 1;
-        if (*s == '-' || *s == '+')
-        {
-            if (*s == '-')
-            {
-                sign = -1;
-            }
-            s++;
-        }
-        int n = 0;
-        for (; *s >= '0' && *s <= '9'; s++)
-        {
-            n = n * 10 + (*s - '0');
-        }
-        return sign * n;
-    }
+    [DllImport("msvcrt", CallingConvention = CallingConvention.Cdecl)]
+    public static extern int atoi(sbyte* s);
 
-    /// <summary>The first place of byte c in s (the terminator counts), or null.</summary>
-    public static sbyte* strchr(sbyte* s, int c)
-    {
-        for (; ; s++)
-        {
-            if (*s == (sbyte)c)
-            {
-                return s;
-            }
-            if (*s == 0)
-            {
-                return null;
-            }
-        }
-    }
+    [DllImport("msvcrt", CallingConvention = CallingConvention.Cdecl)]
+    public static extern sbyte* strchr(sbyte* s, int c);
 
     public static int wglMakeCurrent(void* hdc, void* hglrc)
     {
